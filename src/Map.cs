@@ -85,8 +85,7 @@ class Map
     // 各キーの処理
     public static void KeyDown()
     {
-        // The speed toggles between 4 and 8. Both values divide TileSize, which the scroll
-        // snapping depends on.
+        // The speed toggles between 4 and 8.
         if (Program.mDownKey[(int)KeyAction.k速度変更_コマンド決定] == 1)
         {
             if (MapEvent.CharaSpeed == 4)
@@ -223,12 +222,12 @@ class Map
                                 }
                             }
                             //プレイヤーが画面内に入ってるかどうか
-                            if ((chara_x / 32 < 5 && MapImage.Map_x > 0) || (chara_x / 32 > Program.WIDTH / 32 - 5 && MapImage.Map_x < MapResource.Map_WIDTH[MapIdx] - Program.WIDTH / TileSize))
+                            if (i == 0 && ((chara_x / 32 < 5 && MapImage.Map_x > 0) || (chara_x / 32 > Program.WIDTH / 32 - 5 && MapImage.Map_x < MapResource.Map_WIDTH[MapIdx] - Program.WIDTH / TileSize)))  // スクロールさせるのは先頭だけ
                             {
                                 MapImage.Map_xF += mChara.dx * MapEvent.CharaSpeed * -1;    // マップが横にずれていく
-                                // The offset only snaps back to 0 when it is exactly ±TileSize.
-                                // This relies on CharaSpeed dividing 32 (4 or 8 here).
-                                if (Math.Abs(MapImage.Map_xF) == TileSize)    // マップのずれが 1 マップタイル分になったら
+                                // The offset snaps back to 0 once it reaches ±TileSize, also when the
+                                // speed changed in the middle of a scroll.
+                                if (Math.Abs(MapImage.Map_xF) >= TileSize)    // マップのずれが 1 マップタイル分になったら
                                 {
                                     MapImage.Map_x += mChara.dx;    // マップを横に 1 タイル分ずらす
                                     MapImage.Map_xF = 0;
@@ -241,10 +240,10 @@ class Map
                                 MapEvent.charasPoint_Update(ref charasPoint, 0);
                                 Map.Scroll = true;
                             }
-                            else if ((chara_y / 32 < 5 && MapImage.Map_y > 0) || (chara_y / 32 > Program.HEIGHT / 32 - 5 && MapImage.Map_y < MapResource.Map_HEIGHT[MapIdx] - Program.HEIGHT / TileSize))
+                            else if (i == 0 && ((chara_y / 32 < 5 && MapImage.Map_y > 0) || (chara_y / 32 > Program.HEIGHT / 32 - 5 && MapImage.Map_y < MapResource.Map_HEIGHT[MapIdx] - Program.HEIGHT / TileSize)))
                             {
                                 MapImage.Map_yF += mChara.dy * MapEvent.CharaSpeed * -1;   // マップが縦にずれていく
-                                if (Math.Abs(MapImage.Map_yF) == TileSize)    // マップのずれが 1 マップタイル分になったら
+                                if (Math.Abs(MapImage.Map_yF) >= TileSize)    // マップのずれが 1 マップタイル分になったら
                                 {
                                     MapImage.Map_y += mChara.dy;    // マップを上か下に 1 タイル分ずらす
                                     MapImage.Map_yF = 0;
@@ -276,20 +275,37 @@ class Map
                                     MapEvent.Bat_CharaBack(0, true);  //プレイヤーの位置を戻す
                                     return;  //ここから先の処理はスルーする
                                 }
+                            //回復の置物か毒の床を踏んでいるかどうか
+                            if (charasPoint[4] == 7 || charasPoint[5] == 7 || charasPoint[6] == 7 || charasPoint[7] == 7)
+                            {
+                                MapEvent.MaxHeel(i);
+                            }
+                            else if (charasPoint[4] == 8 || charasPoint[5] == 8 || charasPoint[6] == 8 || charasPoint[7] == 8)
+                            {
+                                MapEvent.Poison(2, i);
+                            }
                             //マップ切り替え点をを踏んでいるかどうか
                             if (charasPoint[0] == 11 || charasPoint[1] == 11 || charasPoint[2] == 11 || charasPoint[3] == 11)
                             {
-                                ++MapIdx;
-                                MapImage.Map_y = MapResource.Map_HEIGHT[MapIdx] - Program.HEIGHT / TileSize;
+                                MapEvent.MapChenge(1);
                                 mChara.mPY = (TileSize * (Program.HEIGHT / TileSize - 2));
-
-
                             }
                             else if (charasPoint[0] == 10 || charasPoint[1] == 10 || charasPoint[2] == 10 || charasPoint[3] == 10)
                             {
-                                --MapIdx;
-                                MapImage.Map_y = 0;
+                                MapEvent.MapChenge(-1);
                                 mChara.mPY = (TileSize * 2);
+                            }
+                            if (Map.Chenge)  //マップが切り替わったら、一行全員を同じ位置に着かせる
+                            {
+                                Map.Chenge = false;
+                                MapImage.Map_yF = 0;  //縦のずれを残さない
+                                for (int i2 = 0; i2 < Chara.Charas.Length; ++i2)
+                                {
+                                    Chara.Charas[i2].mPX = mChara.mPX;
+                                    Chara.Charas[i2].mPY = mChara.mPY;
+                                    Chara.Charas[i2].dx = Chara.Charas[i2].dy = 0;
+                                    Chara.Charas[i2].Walk = true;
+                                }
                             }
                         }
                         // This clears Scroll so that the next character's Bat_CharaBack undoes its
@@ -472,13 +488,11 @@ class MapEvent
         Map.mStatusBar[CharaNumber].Update();
     }
 
-    /// <summary>
-    /// HP is not clamped here, so it can go below zero.
-    /// </summary>
+    // HP は 0 で止まる
     public static void Poison(int _damage, int CharaNumber)
     {
         Program.PoisonMP.PlayMP();
-        Chara.Charas[CharaNumber].mHP -= _damage;
+        Chara.Charas[CharaNumber].mHP = Math.Max(0, Chara.Charas[CharaNumber].mHP - _damage);
         Map.mStatusBar[CharaNumber].Update();
     }
 
@@ -689,13 +703,10 @@ class MapImage : IDraw
     {
         #region マップ移動ずれ調整
 
-        // The draw origin only follows Map_x/Map_y when the scroll is fully settled. This keeps a
-        // tile jump mid-scroll from being seen.
-        if (Map_xF == 0 && Map_yF == 0)  // マップのずれがないとき
-        {
-            _Map_x = Map_x;  // マップのずれがない時の描画座標を調整
-            _Map_y = Map_y;  // マップのずれがない時の描画座標を調整
-        }
+        // Map_x/Map_y only change together with their own offset (or on a map change), so the
+        // draw origin follows them every frame, also while the other axis is still offset.
+        _Map_x = Map_x;  // 描画座標をマップの位置に合わせる
+        _Map_y = Map_y;
         #endregion
 
         // 描画するマップタイル等の数を決める
