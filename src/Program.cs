@@ -45,7 +45,6 @@ class Program : Form
     {
         Text = "RPG";
         ClientSize = new Size(WIDTH, HEIGHT);
-        FormBorderStyle = FormBorderStyle.FixedSingle;
         DoubleBuffered = true;
 
         // 一行を作る (先頭の後ろに一人ずつ並ぶ)
@@ -91,7 +90,6 @@ class Program : Form
 
     protected override void OnPaint(PaintEventArgs e)
     {
-        e.Graphics.Clear(Color.Black);
         if (MapScene)
         {
             mMap.Paint(e.Graphics);
