@@ -322,9 +322,9 @@ class Map
                         Chara.Charas[i].CharaWalk_Idx = 0;
                     }
                 }
-                // Only these keys roll for an encounter; the right-move key is not included. Each
-                // roll is 1 in 100 on any map other than map 0.
-                if (Program.mDownKey[(int)KeyAction.kマップコマンド_対象の決定] != 0 || Program.mDownKey[(int)KeyAction.k移動_上] != 0 || Program.mDownKey[(int)KeyAction.k移動_左] != 0 || Program.mDownKey[(int)KeyAction.k移動_下] != 0)  // いずれかのキーが押されていたら
+                // The confirm key and all four move keys roll for an encounter. Each roll is 1 in
+                // 100 on any map other than map 0.
+                if (Program.mDownKey[(int)KeyAction.kマップコマンド_対象の決定] != 0 || Program.mDownKey[(int)KeyAction.k移動_上] != 0 || Program.mDownKey[(int)KeyAction.k移動_左] != 0 || Program.mDownKey[(int)KeyAction.k移動_下] != 0 || Program.mDownKey[(int)KeyAction.k移動_右] != 0)  // いずれかのキーが押されていたら
                 {
                     if (MapIdx != 0)
                     {
@@ -439,6 +439,13 @@ class MapEvent
             {
                 MapImage.Map_xF -= Chara.Charas[idx].dx * MapEvent.CharaSpeed * -1;  // マップをもとの位置に戻す
                 MapImage.Map_yF -= Chara.Charas[idx].dy * MapEvent.CharaSpeed * -1;  // マップをもとの位置に戻す
+            }
+            else  // ずれが 1 タイル分になって 0 に戻った直後なら、ずらしたタイルも戻す
+            {
+                MapImage.Map_x -= Chara.Charas[idx].dx;
+                MapImage.Map_y -= Chara.Charas[idx].dy;
+                MapImage.Map_xF = Chara.Charas[idx].dx * (Map.TileSize - MapEvent.CharaSpeed) * -1;
+                MapImage.Map_yF = Chara.Charas[idx].dy * (Map.TileSize - MapEvent.CharaSpeed) * -1;
             }
             Map.Scroll = false;
                 
@@ -688,6 +695,7 @@ class MapImage : IDraw
         {
             Map_BM[i] = map_tile.Clone( new Rectangle(TileSize * i, TileSize * bm_idx, TileSize, TileSize), map_tile.PixelFormat);
         }
+        map_tile.Dispose();  // 切り分けたら元の画像は閉じる
         #endregion
 
     }
@@ -864,7 +872,7 @@ class StatusBar : IDraw
     {
         if (HPBar_X < 124f)
         {
-            g.FillRectangle(sbHP, (int)HPBar_X + 74 +x, 34, 1, 1);
+            g.FillRectangle(sbHP, (int)HPBar_X + 74 +x, 34 + 50 * CharaNumber, 1, 1);
         }
 
         g.DrawImage( Flame_BM, x, y);

@@ -157,6 +157,17 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void BlockedStepThatEndsAScrollPutsTheMapBack()
+    {
+        mGame.Hold(Keys.Right, 63);
+        mGame.Hold(Keys.Left, 94);  // 横のずれ (28) を残して止まる
+        mGame.Hold(Keys.Up, 49);    // マップ 1 では下の壁に接して着く
+        mGame.Hold(Keys.Left, 1);   // ずれが 1 タイル分になるが、壁で止まる
+        Assert.Equal(1, MapImage.Map_x);
+        Assert.Equal(28, MapImage.Map_xF);
+    }
+
+    [Fact]
     public void OnlyTheLeaderScrollsTheMap()
     {
         MapEvent.CharaSpeed = 8;
