@@ -236,7 +236,7 @@ class Map
                                 // The character was already moved above, so while scrolling its
                                 // screen position is pulled back. Only the map moves. charasPoint
                                 // is then resampled against the new offset.
-                                MapEvent.Bat_CharaBack(0, false);
+                                MapEvent.CharaBack(0, false);
                                 MapEvent.charasPoint_Update(ref charasPoint, 0);
                                 Map.Scroll = true;
                             }
@@ -249,7 +249,7 @@ class Map
                                     MapImage.Map_yF = 0;
                                 }
 
-                                MapEvent.Bat_CharaBack(0, false);
+                                MapEvent.CharaBack(0, false);
                                 MapEvent.charasPoint_Update(ref charasPoint, 0);
                                 Map.Scroll = true;
                             }
@@ -257,7 +257,7 @@ class Map
 
                             if (mChara.mPX < 0 || mChara.mPX + mChara.bm_width > Program.WIDTH || mChara.mPY < 0 || mChara.mPY + TileSize > Program.HEIGHT)  //プレイヤーがマップの端にいた場合
                             {
-                                MapEvent.Bat_CharaBack(0, true);  //プレイヤーの位置を戻す
+                                MapEvent.CharaBack(0, true);  //プレイヤーの位置を戻す
                                 return;  //ここから先の処理はスルーする
                             }
 
@@ -265,14 +265,14 @@ class Map
                             for (int i2 = 0; i2 < mMapNG.Length; ++i2)
                                 if (charasPoint[0] == mMapNG[i2] || charasPoint[1] == mMapNG[i2] || charasPoint[2] == mMapNG[i2] || charasPoint[3] == mMapNG[i2])
                                 {
-                                    MapEvent.Bat_CharaBack(0, true);  //プレイヤーの位置を戻す
+                                    MapEvent.CharaBack(0, true);  //プレイヤーの位置を戻す
                                     return;  //ここから先の処理はスルーする
                                 }
                             //進入してはいけないマップオブジェクトを踏んでいるかどうか
                             for (int i2 = 0; i2 < mObjeMapNG.Length; ++i2)
                                 if (charasPoint[4] == mObjeMapNG[i2] || charasPoint[5] == mObjeMapNG[i2] || charasPoint[6] == mObjeMapNG[i2] || charasPoint[7] == mObjeMapNG[i2])
                                 {
-                                    MapEvent.Bat_CharaBack(0, true);  //プレイヤーの位置を戻す
+                                    MapEvent.CharaBack(0, true);  //プレイヤーの位置を戻す
                                     return;  //ここから先の処理はスルーする
                                 }
                             //回復の置物か毒の床を踏んでいるかどうか
@@ -308,7 +308,7 @@ class Map
                                 }
                             }
                         }
-                        // This clears Scroll so that the next character's Bat_CharaBack undoes its
+                        // This clears Scroll so that the next character's CharaBack undoes its
                         // own position instead of the map.
                         Scroll = false;
                         mChara.dx = mChara.dy= 0;  //最後に移動量を0にする
@@ -328,8 +328,8 @@ class Map
                 {
                     if (MapIdx != 0)
                     {
-                        int a = r.Next(0, 100) + 1;  //敵とのエンカウント率を決める
-                        if (a == 1)  //遭遇した時
+                        int encount = r.Next(0, 100) + 1;  //敵とのエンカウント率を決める
+                        if (encount == 1)  //遭遇した時
                         {
                             Program.MapMP[MapIdx].StopMP();  //マップBGMを停止
                             Program.MeetEnemyMP.PlayMP();
@@ -429,7 +429,7 @@ class MapEvent
 
 
     // キャラが、台に飛んだり、テレポしたりの時にキャラとマップを戻す
-    public static void Bat_CharaBack( int idx, bool _bool)
+    public static void CharaBack( int idx, bool _stop)
     {
         if (Map.Scroll) // プレイヤー横移動
         {
@@ -457,7 +457,7 @@ class MapEvent
             Chara.Charas[idx].mPY -= Chara.Charas[idx].dy * MapEvent.CharaSpeed;
         }
         // true also stops the step by clearing dx/dy; false keeps them so the move can continue.
-        if(_bool)
+        if(_stop)
         {
             Chara.Charas[idx].dx = Chara.Charas[idx].dy = 0;
         }
