@@ -15,7 +15,7 @@ class Map
 
     public static int MapIdx = 0;
     
-    public static bool Chenge = false;
+    public static bool Change = false;
     public static bool Scroll = false;
     public static bool CharaWalk = false;  //プレイヤーがアニメと連動して移動しているかどうか
     public static bool MeetEnemy = false;  //プレイヤーが移動しながら敵と遭遇しているかどうか
@@ -278,7 +278,7 @@ class Map
                             //回復の置物か毒の床を踏んでいるかどうか
                             if (charasPoint[4] == 7 || charasPoint[5] == 7 || charasPoint[6] == 7 || charasPoint[7] == 7)
                             {
-                                MapEvent.MaxHeel(i);
+                                MapEvent.MaxHeal(i);
                             }
                             else if (charasPoint[4] == 8 || charasPoint[5] == 8 || charasPoint[6] == 8 || charasPoint[7] == 8)
                             {
@@ -287,17 +287,17 @@ class Map
                             //マップ切り替え点をを踏んでいるかどうか
                             if (charasPoint[0] == 11 || charasPoint[1] == 11 || charasPoint[2] == 11 || charasPoint[3] == 11)
                             {
-                                MapEvent.MapChenge(1);
+                                MapEvent.MapChange(1);
                                 mChara.mPY = (TileSize * (Program.HEIGHT / TileSize - 2));
                             }
                             else if (charasPoint[0] == 10 || charasPoint[1] == 10 || charasPoint[2] == 10 || charasPoint[3] == 10)
                             {
-                                MapEvent.MapChenge(-1);
+                                MapEvent.MapChange(-1);
                                 mChara.mPY = (TileSize * 2);
                             }
-                            if (Map.Chenge)  //マップが切り替わったら、一行全員を同じ位置に着かせる
+                            if (Map.Change)  //マップが切り替わったら、一行全員を同じ位置に着かせる
                             {
-                                Map.Chenge = false;
+                                Map.Change = false;
                                 MapImage.Map_yF = 0;  //縦のずれを残さない
                                 for (int i2 = 0; i2 < Chara.Charas.Length; ++i2)
                                 {
@@ -488,9 +488,9 @@ class MapEvent
     }
 
 
-    public static void MaxHeel(int CharaNumber)
+    public static void MaxHeal(int CharaNumber)
     {
-        Program.HeelMP.PlayMP();
+        Program.HealMP.PlayMP();
         Chara.Charas[CharaNumber].mHP = Chara.Charas[CharaNumber].mMHP;
         Map.mStatusBar[CharaNumber].Update();
     }
@@ -505,15 +505,15 @@ class MapEvent
 
 
     // マップを切り替える
-    public static void MapChenge(int _ChengeIdx)
+    public static void MapChange(int _ChangeIdx)
     {
 
         Program.MapMP[Map.MapIdx].StopMP();  //現在のマップと対になっているBGMを停止する
-        // _ChengeIdx is expected to be -1 or 1. MapMP and the MapResource lists must have an entry
+        // _ChangeIdx is expected to be -1 or 1. MapMP and the MapResource lists must have an entry
         // for the new index.
-        Map.MapIdx += _ChengeIdx;  //_ChengeIdx(-1か1)によって1つ隣のマップタイルに移動する
-        Program.MapMP[Map.MapIdx].RoopPlayMP();  //_ChengeIdx点滅移動したマップと対になっているBGMをループで流す
-        if (_ChengeIdx > 0)  //2つ目のマップタイルに移動した時の場合
+        Map.MapIdx += _ChangeIdx;  //_ChangeIdx(-1か1)によって1つ隣のマップタイルに移動する
+        Program.MapMP[Map.MapIdx].LoopPlayMP();  //_ChangeIdx点滅移動したマップと対になっているBGMをループで流す
+        if (_ChangeIdx > 0)  //2つ目のマップタイルに移動した時の場合
         {
             MapImage.Map_y = MapResource.Map_HEIGHT[Map.MapIdx] - Map.HEIGHT / Map.TileSize;  //画面に表示されるマップタイルの位置を更新(左下に一番近いタイルが一番左下に来る位置)
         }
@@ -525,7 +525,7 @@ class MapEvent
         {
             Chara.Charas[i].Walk = false;
         }
-        Map.Chenge = true;  //画面遷移中
+        Map.Change = true;  //画面遷移中
     }
 
     
@@ -536,9 +536,9 @@ class MapEvent
     // もとは相対移動における、ただのスクロール
     public static void MapScroll(ref int _map_, ref int map_, ref int map_F, int Idx)
     {
-        if (Map.Chenge) 
+        if (Map.Change) 
         {
-            Map.Chenge = false;
+            Map.Change = false;
         }
         else
         {
@@ -655,7 +655,7 @@ class MapEvent
         BattleEvent.MarkAnime_Flashing = true;
         Battle.mHPBar[0].BarHPupdate(Chara.Charas[0].mHP, Chara.Charas[0].mMP);
         Program.BattleStartVoiceMP.PlayMP();  //バトル開始ボイスを出す
-        Program.BattleMP.RoopPlayMP();  //戦闘曲をループさせる
+        Program.BattleMP.LoopPlayMP();  //戦闘曲をループさせる
         BattleStart_Count = 0;
         Map.MeetEnemy = false;  //戦闘開始が始まったら、このフラグを下げる
     }

@@ -26,7 +26,7 @@ class Program : Form
     public static Sound WindowMoveMP = new Sound("WindowMove.wav");
     public static Sound FootstepMP = new Sound("Footstep.wav");
     public static Sound MeetEnemyMP = new Sound("MeetEnemy.wav");
-    public static Sound HeelMP = new Sound("Heel.wav");
+    public static Sound HealMP = new Sound("Heal.wav");
     public static Sound PoisonMP = new Sound("Poison.wav");
     public static Sound BattleStartVoiceMP = new Sound("BattleStartVoice.wav");
     public static Sound BattleMP = new Sound("Battle.wav");
@@ -55,7 +55,7 @@ class Program : Form
             new CharaGenerate("Carl", 3, 100, 30, 288, 160, 2),
         };
         mMap = new Map();
-        MapMP[0].RoopPlayMP();
+        MapMP[0].LoopPlayMP();
 
         mTimer.Interval = 33;
         mTimer.Tick += Frame;
@@ -144,7 +144,7 @@ class Sound
         new SoundPlayer(mFile).Play();
     }
 
-    public void RoopPlayMP()
+    public void LoopPlayMP()
     {
         mLoop = new SoundPlayer(mFile);
         mLoop.PlayLooping();
