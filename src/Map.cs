@@ -187,16 +187,16 @@ class Map
                             // Map_x=3 gives (100+8)/32+3 = column 6.
                             int[] charasPoint =
                             {   // マップタイル番号(←プレイヤー / ↓プレイヤー)
-                                MapResource.Map[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],  // 上左
-                                MapResource.Map[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / 32 + MapImage.Map_x],  // 上右
-                                MapResource.Map[Map.MapIdx][(chara_y + waku_y + TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],     // 下左
-                                MapResource.Map[Map.MapIdx][(chara_y + waku_y + TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / 32 + MapImage.Map_x],     // 下右
+                                MapResource.Map[Map.MapIdx][(chara_y + waku_y) / TileSize + MapImage.Map_y, (chara_x + waku_x) / TileSize + MapImage.Map_x],  // 上左
+                                MapResource.Map[Map.MapIdx][(chara_y + waku_y) / TileSize + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / TileSize + MapImage.Map_x],  // 上右
+                                MapResource.Map[Map.MapIdx][(chara_y + waku_y + TileSize) / TileSize + MapImage.Map_y, (chara_x + waku_x) / TileSize + MapImage.Map_x],     // 下左
+                                MapResource.Map[Map.MapIdx][(chara_y + waku_y + TileSize) / TileSize + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / TileSize + MapImage.Map_x],     // 下右
 
                                 // 地面設置オブジェクト番号(←プレイヤー / ↓プレイヤー)
-                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],  // 上左
-                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / 32 + MapImage.Map_x],  // 上右
-                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],     // 下左
-                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / 32 + MapImage.Map_x],     // 下右
+                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / TileSize + MapImage.Map_y, (chara_x + waku_x) / TileSize + MapImage.Map_x],  // 上左
+                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / TileSize + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / TileSize + MapImage.Map_x],  // 上右
+                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + TileSize) / TileSize + MapImage.Map_y, (chara_x + waku_x) / TileSize + MapImage.Map_x],     // 下左
+                                MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + TileSize) / TileSize + MapImage.Map_y, (chara_x + waku_x + mChara.bm_width) / TileSize + MapImage.Map_x],     // 下右
                             };
 
 
@@ -222,7 +222,7 @@ class Map
                                 }
                             }
                             //プレイヤーが画面内に入ってるかどうか
-                            if (i == 0 && ((chara_x / 32 < 5 && MapImage.Map_x > 0) || (chara_x / 32 > Program.WIDTH / 32 - 5 && MapImage.Map_x < MapResource.Map_WIDTH[MapIdx] - Program.WIDTH / TileSize)))  // スクロールさせるのは先頭だけ
+                            if (i == 0 && ((chara_x / TileSize < 5 && MapImage.Map_x > 0) || (chara_x / TileSize > Program.WIDTH / TileSize - 5 && MapImage.Map_x < MapResource.Map_WIDTH[MapIdx] - Program.WIDTH / TileSize)))  // スクロールさせるのは先頭だけ
                             {
                                 MapImage.Map_xF += mChara.dx * MapEvent.CharaSpeed * -1;    // マップが横にずれていく
                                 // The offset snaps back to 0 once it reaches ±TileSize, also when the
@@ -240,7 +240,7 @@ class Map
                                 MapEvent.charasPoint_Update(ref charasPoint, 0);
                                 Map.Scroll = true;
                             }
-                            else if (i == 0 && ((chara_y / 32 < 5 && MapImage.Map_y > 0) || (chara_y / 32 > Program.HEIGHT / 32 - 5 && MapImage.Map_y < MapResource.Map_HEIGHT[MapIdx] - Program.HEIGHT / TileSize)))
+                            else if (i == 0 && ((chara_y / TileSize < 5 && MapImage.Map_y > 0) || (chara_y / TileSize > Program.HEIGHT / TileSize - 5 && MapImage.Map_y < MapResource.Map_HEIGHT[MapIdx] - Program.HEIGHT / TileSize)))
                             {
                                 MapImage.Map_yF += mChara.dy * MapEvent.CharaSpeed * -1;   // マップが縦にずれていく
                                 if (Math.Abs(MapImage.Map_yF) >= TileSize)    // マップのずれが 1 マップタイル分になったら
@@ -473,16 +473,16 @@ class MapEvent
 
         charasPoint = new int[]  // マップタイル番号(← プレイヤー / ↓ プレイヤー)
         {
-            MapResource.Map[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],  // 上左
-            MapResource.Map[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / 32 + MapImage.Map_x],  // 上右
-            MapResource.Map[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],     // 下左
-            MapResource.Map[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / 32 + MapImage.Map_x],     // 下右
+            MapResource.Map[Map.MapIdx][(chara_y + waku_y) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x) / Map.TileSize + MapImage.Map_x],  // 上左
+            MapResource.Map[Map.MapIdx][(chara_y + waku_y) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / Map.TileSize + MapImage.Map_x],  // 上右
+            MapResource.Map[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x) / Map.TileSize + MapImage.Map_x],     // 下左
+            MapResource.Map[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / Map.TileSize + MapImage.Map_x],     // 下右
 
             // 地面設置オブジェクト番号(← プレイヤー / ↓ プレイヤー)
-            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],  // 上左
-            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / 32 + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / 32 + MapImage.Map_x],  // 上右
-            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x) / 32 + MapImage.Map_x],     // 下左
-            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / 32 + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / 32 + MapImage.Map_x],     // 下右
+            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x) / Map.TileSize + MapImage.Map_x],  // 上左
+            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / Map.TileSize + MapImage.Map_x],  // 上右
+            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x) / Map.TileSize + MapImage.Map_x],     // 下左
+            MapResource.ObjeMap[Map.MapIdx][(chara_y + waku_y + Map.TileSize) / Map.TileSize + MapImage.Map_y, (chara_x + waku_x + Chara.Charas[idx].bm_width) / Map.TileSize + MapImage.Map_x],     // 下右
         };
         return;
     }
