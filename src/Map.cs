@@ -796,8 +796,7 @@ class StatusBar : IDraw
         HPBar_X = 238f;
         CharaNumber = _CharaNumber;
 
-        Bitmap bitmap = new Bitmap("Flame.png");
-        Flame_BM = bitmap;
+        Flame_BM = new Bitmap("Flame.png");
 
         point= new Point[6];
 
@@ -878,21 +877,20 @@ class StatusBar : IDraw
         g.DrawImage( Flame_BM, x, y);
         g.FillPolygon(sbHP, point, System.Drawing.Drawing2D.FillMode.Alternate);
 
-        string Name = name;
         string HP = Chara.Charas[CharaNumber].mHP.ToString();
         string SashuuSen = "/";
         string MaxHP = Chara.Charas[CharaNumber].mMHP.ToString();
         string Lv = "Lv:" + lv;
 
-        SizeF s10Name = g.MeasureString(Name, f10);
+        SizeF s10Name = g.MeasureString(name, f10);
         SizeF s10HP = g.MeasureString(HP, f10);
         SizeF s10SashuuSen = g.MeasureString(SashuuSen, f10);
         SizeF s10MaxHP = g.MeasureString(MaxHP, f10);
         SizeF s10Lv = g.MeasureString(Lv, f10);
 
-        // Name is centered in a 52 px slot. HP and max HP are right-aligned to either side of the
+        // The name is centered in a 52 px slot. HP and max HP are right-aligned to either side of the
         // slash.
-        g.DrawString(Name, f10, sbWhite, x + 20 + (26 - s10Name.Width / 2), y + (20 - s10Name.Height / 2));
+        g.DrawString(name, f10, sbWhite, x + 20 + (26 - s10Name.Width / 2), y + (20 - s10Name.Height / 2));
         g.DrawString(HP, f10, sbWhite, x + 208 + 37-(int)s10HP.Width, y + 30 + (11 - (int)s10HP.Height / 2));
         g.DrawString(SashuuSen, f10, sbWhite, x + 208 + (42 - s10SashuuSen.Width / 2), y + 30 + (11 - (int)s10SashuuSen.Height / 2));
         g.DrawString(MaxHP, f10, sbWhite, x + 291-5-(int)s10MaxHP.Width, y + 30 + (11 - (int)s10MaxHP.Height / 2));
