@@ -216,8 +216,8 @@ class Map
                                     Program.FootstepMP.PlayMP();
                                     // At either end column (0 or 2), a footstep sound plays and
                                     // bit 1 of CharaWalk_Idx is flipped by adding +2 or -6
-                                    // (example: 2+(-6)... with bit1 set, idx 2 becomes -4+2 = -2
-                                    // relative). This reverses the swing for the next step.
+                                    // (example: idx 2 has bit 1 set, so it becomes 2 - 6 = -4, whose
+                                    // bit 1 is clear). This reverses the swing for the next step.
                                     mChara.CharaWalk_Idx += (mChara.CharaWalk_Idx & 2) * -4 + 2;
                                 }
                             }
